@@ -588,9 +588,9 @@ namespace Gdf2Graphml
 		}
 
 		/// <summary>
-		/// Returns field i of a comma-separated line, or "" when the line has fewer fields. With
-		/// NoSpace, only the text before the first space is kept. For "name VARCHAR,label VARCHAR",
-		/// i = 1 with NoSpace gives "label".
+		/// Returns field i of a comma-separated line, escaped for XML, or "" when the line has fewer
+		/// fields. With NoSpace, only the text before the first space is kept. For
+		/// "name VARCHAR,label VARCHAR", i = 1 with NoSpace gives "label".
 		/// </summary>
 		public string CSVtoElement(string S, int i, bool NoSpace = false)
 		{
@@ -600,7 +600,7 @@ namespace Gdf2Graphml
 			{
 				// ElementAt throws when i is past the last field. The catch turns that into "",
 				// and callers use "" to detect the end of the header.
-				result = parts.ElementAt(i);
+				result = System.Security.SecurityElement.Escape(parts.ElementAt(i));
 				if (NoSpace)
 				{
 					result = result.Split(' ')[0];
@@ -631,7 +631,7 @@ namespace Gdf2Graphml
 			checked
 			{
 				int i = 0;
-				int lineNumber = 1;
+				int lineNumber = 0;
 				int lineCount = 0;
 				List<string> columnNames = new List<string>();
 				int columnCount = 0;
@@ -642,6 +642,7 @@ namespace Gdf2Graphml
 				if (File.Exists(lblGDF.Text))
 				{
 					System.IO.Stream stream = null;
+					StreamWriter streamWriter = null;
 					try
 					{
 						// The file is read once here only to count its lines for the progress bar.
@@ -656,7 +657,7 @@ namespace Gdf2Graphml
 							// Creating and closing the file first truncates any earlier output.
 							// Without this, the append-mode writer would add to an old file.
 							File.Create(fileName).Dispose();
-							StreamWriter streamWriter = new StreamWriter(fileName, append: true);
+							streamWriter = new StreamWriter(fileName, append: true);
 							using (StreamReader streamReader = new StreamReader(stream))
 							{
 								int readingNodes = 1;
@@ -719,6 +720,7 @@ namespace Gdf2Graphml
 										// The edgedef header line is replaced by the next line, so
 										// that line is written as the first edge.
 										line = streamReader.ReadLine();
+										lineNumber++;
 									}
 									if (readingNodes == 1 && lineNumber > 1)
 									{
@@ -735,7 +737,7 @@ namespace Gdf2Graphml
 										tbNodeXL.Text = tbNodeXL.Text + "</node>\r\n";
 										streamWriter.WriteLine("</node>");
 									}
-									else if (readingNodes == 0)
+									else if (readingNodes == 0 && line != null)
 									{
 										// Only the first two fields, source and target, are
 										// written. Any further edge columns are ignored.
@@ -762,11 +764,15 @@ namespace Gdf2Graphml
 					}
 					finally
 					{
-						// Runs on both success and failure, so the input stream is closed even
-						// when an exception skips the Close above.
+						// Runs on both success and failure, so the input stream and the output
+						// writer are closed even when an exception skips the Close above.
 						if (stream != null)
 						{
 							stream.Close();
+						}
+						if (streamWriter != null)
+						{
+							streamWriter.Close();
 						}
 					}
 				}

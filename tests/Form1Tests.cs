@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
+using System.Xml.Linq;
 using Xunit;
 
 namespace Gdf2Graphml.Tests
@@ -28,7 +29,7 @@ namespace Gdf2Graphml.Tests
 		/// Under Mono the file dialogs and message boxes are forms of their own: a timer answers the
 		/// next one that opens while the form's button runs its modal loop.
 		/// </summary>
-		private void Answer(Action<Form> answer)
+		private Timer Answer(Action<Form> answer)
 		{
 			Timer timer = new Timer { Interval = 100 };
 			timer.Tick += (sender, e) =>
@@ -41,6 +42,7 @@ namespace Gdf2Graphml.Tests
 				}
 			};
 			timer.Start();
+			return timer;
 		}
 
 		private static void Press(Form dialog, string button)
@@ -102,6 +104,21 @@ namespace Gdf2Graphml.Tests
 			Assert.Equal(expected, File.ReadAllLines(form.lblGraphML.Text));
 			Assert.Equal(string.Join("\r\n", expected) + "\r\n", form.tbNodeXL.Text);
 			Assert.Equal(7, form.ProgressBar1.Value);
+			Assert.Equal("100%", form.lblPercentage.Text);
+		}
+
+		[Fact]
+		public void StartEscapesMarkupAndFinishesAGdfWithoutEdges()
+		{
+			form.lblGDF.Text = Path.Combine(folder, "in.gdf");
+			form.lblGraphML.Text = Path.Combine(folder, "out.graphml");
+			File.WriteAllLines(form.lblGDF.Text, new[] { "nodedef>name VARCHAR,label VARCHAR", "1,Ann & <Bob> \"Cy\"", "2,Dee" });
+			Timer error = Answer(dialog => Press(dialog, "OK"));
+			form.btnStart.PerformClick();
+			error.Dispose();
+			XNamespace graphml = "http://graphml.graphdrawing.org/xmlns";
+			Assert.Equal(new[] { "Ann & <Bob> \"Cy\"", "Dee" }, XDocument.Load(form.lblGraphML.Text).Descendants(graphml + "data").Select(d => d.Value));
+			Assert.Equal(3, form.ProgressBar1.Value);
 			Assert.Equal("100%", form.lblPercentage.Text);
 		}
 
