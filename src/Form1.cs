@@ -107,7 +107,7 @@ namespace Gdf2Graphml
 			{
 				// The same rewiring pattern as above: the click handler follows whichever button
 				// is assigned.
-				EventHandler value2 = Button1_Click;
+				EventHandler value2 = btnGDF_Click;
 				if (_btnGDF != null)
 				{
 					_btnGDF.Click -= value2;
@@ -254,7 +254,7 @@ namespace Gdf2Graphml
 			[MethodImpl(MethodImplOptions.Synchronized)]
 			set
 			{
-				EventHandler value2 = Button3_Click;
+				EventHandler value2 = btnStart_Click;
 				if (_btnStart != null)
 				{
 					_btnStart.Click -= value2;
@@ -577,7 +577,7 @@ namespace Gdf2Graphml
 		/// <summary>
 		/// Stores the chosen GDF path in lblGDF, which the Start handler reads as the input file.
 		/// </summary>
-		private void Button1_Click(object sender, EventArgs e)
+		private void btnGDF_Click(object sender, EventArgs e)
 		{
 			OpenFileDialog1.Filter = "GDF Files (*.gdf)|*.gdf";
 			OpenFileDialog1.FilterIndex = 1;
@@ -626,7 +626,7 @@ namespace Gdf2Graphml
 		/// Converts the GDF file named in lblGDF into the GraphML file named in lblGraphML. Each
 		/// output line goes both to the file and to tbNodeXL, so the two must be kept in step.
 		/// </summary>
-		private void Button3_Click(object sender, EventArgs e)
+		private void btnStart_Click(object sender, EventArgs e)
 		{
 			checked
 			{
