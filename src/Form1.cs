@@ -81,15 +81,15 @@ namespace Gdf2Graphml
 			{
 				// Moving the handler from the old dialog to the new one keeps FileOk wired to
 				// exactly one instance when the control is replaced.
-				CancelEventHandler value2 = OpenFileDialog1_FileOk;
+				CancelEventHandler handler = OpenFileDialog1_FileOk;
 				if (_OpenFileDialog1 != null)
 				{
-					_OpenFileDialog1.FileOk -= value2;
+					_OpenFileDialog1.FileOk -= handler;
 				}
 				_OpenFileDialog1 = value;
 				if (_OpenFileDialog1 != null)
 				{
-					_OpenFileDialog1.FileOk += value2;
+					_OpenFileDialog1.FileOk += handler;
 				}
 			}
 		}
@@ -107,15 +107,15 @@ namespace Gdf2Graphml
 			{
 				// The same rewiring pattern as above: the click handler follows whichever button
 				// is assigned.
-				EventHandler value2 = btnGDF_Click;
+				EventHandler handler = btnGDF_Click;
 				if (_btnGDF != null)
 				{
-					_btnGDF.Click -= value2;
+					_btnGDF.Click -= handler;
 				}
 				_btnGDF = value;
 				if (_btnGDF != null)
 				{
-					_btnGDF.Click += value2;
+					_btnGDF.Click += handler;
 				}
 			}
 		}
@@ -161,15 +161,15 @@ namespace Gdf2Graphml
 			[DebuggerNonUserCode]
 			set
 			{
-				EventHandler value2 = ToolStripStatusLabel1_Click;
+				EventHandler handler = ToolStripStatusLabel1_Click;
 				if (_ToolStripStatusLabel1 != null)
 				{
-					_ToolStripStatusLabel1.Click -= value2;
+					_ToolStripStatusLabel1.Click -= handler;
 				}
 				_ToolStripStatusLabel1 = value;
 				if (_ToolStripStatusLabel1 != null)
 				{
-					_ToolStripStatusLabel1.Click += value2;
+					_ToolStripStatusLabel1.Click += handler;
 				}
 			}
 		}
@@ -215,15 +215,15 @@ namespace Gdf2Graphml
 			[DebuggerNonUserCode]
 			set
 			{
-				EventHandler value2 = btnGraphML_Click;
+				EventHandler handler = btnGraphML_Click;
 				if (_btnGraphML != null)
 				{
-					_btnGraphML.Click -= value2;
+					_btnGraphML.Click -= handler;
 				}
 				_btnGraphML = value;
 				if (_btnGraphML != null)
 				{
-					_btnGraphML.Click += value2;
+					_btnGraphML.Click += handler;
 				}
 			}
 		}
@@ -254,15 +254,15 @@ namespace Gdf2Graphml
 			[MethodImpl(MethodImplOptions.Synchronized)]
 			set
 			{
-				EventHandler value2 = btnStart_Click;
+				EventHandler handler = btnStart_Click;
 				if (_btnStart != null)
 				{
-					_btnStart.Click -= value2;
+					_btnStart.Click -= handler;
 				}
 				_btnStart = value;
 				if (_btnStart != null)
 				{
-					_btnStart.Click += value2;
+					_btnStart.Click += handler;
 				}
 			}
 		}
@@ -323,15 +323,15 @@ namespace Gdf2Graphml
 			[DebuggerNonUserCode]
 			set
 			{
-				LinkLabelLinkClickedEventHandler value2 = LinkLabel1_LinkClicked;
+				LinkLabelLinkClickedEventHandler handler = LinkLabel1_LinkClicked;
 				if (_LinkLabel1 != null)
 				{
-					_LinkLabel1.LinkClicked -= value2;
+					_LinkLabel1.LinkClicked -= handler;
 				}
 				_LinkLabel1 = value;
 				if (_LinkLabel1 != null)
 				{
-					_LinkLabel1.LinkClicked += value2;
+					_LinkLabel1.LinkClicked += handler;
 				}
 			}
 		}
