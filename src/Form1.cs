@@ -668,7 +668,7 @@ namespace Gdf2Graphml
 									lineNumber++;
 									ProgressBar1.Value = lineNumber;
 									// For example, lineNumber 50 of lineCount 200 shows "25%".
-									lblPercentage.Text = (int)Math.Round((double)lineNumber / (double)lineCount * 100.0) + "%";
+									lblPercentage.Text = (int)Math.Round((double)lineNumber / lineCount * 100.0) + "%";
 									// The loop runs on the UI thread. Without an explicit Refresh
 									// the label would not repaint until the conversion ends.
 									lblPercentage.Refresh();
