@@ -592,10 +592,10 @@ namespace Gdf2Graphml
 		/// fields. With NoSpace, only the text before the first space is kept. For
 		/// "name VARCHAR,label VARCHAR", i = 1 with NoSpace gives "label".
 		/// </summary>
-		public string CSVtoElement(string S, int i, bool NoSpace = false)
+		public string CSVtoElement(string line, int i, bool NoSpace = false)
 		{
-			string result = S;
-			string[] parts = S.Split(',');
+			string result = line;
+			string[] parts = line.Split(',');
 			try
 			{
 				// ElementAt throws when i is past the last field. The catch turns that into "",
